@@ -1,0 +1,106 @@
+using UnityEngine;
+using UnityEngine.Advertisements;
+using System.Collections;
+
+public class TimeDeltaTime : MonoBehaviour {
+    public UnityEngine.UI.Text txt;
+    public UnityEngine.UI.Button RewardBt;
+    bool canSaveTime;
+    bool hpassed;
+    bool dpassed;
+
+    float mshow;
+
+    float m;
+    float h;
+    float d;
+
+    float ms;
+    float hs;
+    float ds;
+    // Use this for initialization
+    void Start () {
+
+        ms = PlayerPrefs.GetFloat("_MDate");
+        hs = PlayerPrefs.GetFloat("_HDate");
+        ds = PlayerPrefs.GetFloat("_DDate");
+    }
+	
+	// Update is called once per frame
+    void Update()
+    {
+        PlayerPrefs.SetFloat("_MDate",ms);
+        PlayerPrefs.SetFloat("_HDate",hs);
+        PlayerPrefs.SetFloat("_DDate",ds);
+
+
+        System.DateTime utcTime = System.DateTime.Now;
+        m = utcTime.Minute;
+        h = utcTime.Hour;
+        d = utcTime.Day;
+
+        if (canSaveTime == true) {
+            SaveTime();
+        }
+
+        if (h >= hs && m >= ms) {
+            hpassed=true;
+        }
+        if (d > ds) {
+            dpassed=true;
+        }
+
+        if (hpassed == true || dpassed == true) {
+            txt.text="Take your reward!";
+            RewardBt.enabled=true;
+        }
+
+        if (h < hs) {
+            mshow=60-m;
+        }
+        else if (h == hs) {
+            mshow=32-m;
+        }
+
+        if (hpassed == false && dpassed==false) {
+            txt.text="Time to reward : "+(hs-h)+"h "+mshow+"m";
+            RewardBt.enabled=false;
+        }
+        if (hs == 0 && ds == 0) {
+            if (hpassed == false && dpassed==false) {
+                txt.text="Take your reward!";
+                RewardBt.enabled=true;
+            }
+        }
+    }
+
+    void SaveTime(){
+        ms=m;
+        if (h+4 >=24) {
+            hs = (h+4)-24;
+        }
+        else if (h+4 <24) {
+            hs = h+4;
+        }
+        ds=d;
+        canSaveTime=false;
+    }
+
+    public void CanReward(){
+        Advertisement.Initialize ("YOUR_UNITY_ADS_GAME_ID", false);
+        StartCoroutine(ShowAdWhenReady());
+        canSaveTime=true;
+    }
+
+    private IEnumerator ShowAdWhenReady() {
+        while (!Advertisement.IsReady ())
+            yield return null;
+
+        Advertisement.Show ();
+        RewardBt.enabled=false;
+
+        PlayerScript.MoneyManagement(500);
+    }
+
+
+}
