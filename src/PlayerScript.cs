@@ -351,16 +351,6 @@ public class PlayerScript : MonoBehaviour
     }
 
     public void buttonunlock(int moneyMinus){
-        PlayerPrefs.SetInt("_R1",r1);
-        PlayerPrefs.SetInt("_R2",r2);
-        PlayerPrefs.SetInt("_R3",r3);
-        PlayerPrefs.SetInt("_R4",r4);
-        PlayerPrefs.SetInt("_R5",r5);
-        PlayerPrefs.SetInt("_R6",r6);
-        PlayerPrefs.SetInt("_R7",r7);
-        PlayerPrefs.SetInt("_R8",r8);
-        PlayerPrefs.SetInt("_R9",r9);
-
         if (money >= moneyMinus) {
             if (moneyMinus == 250) {
                 currentskin=1;
@@ -400,6 +390,15 @@ public class PlayerScript : MonoBehaviour
             }
             money = money - moneyMinus;
         }
+        PlayerPrefs.SetInt("_R1",r1);
+        PlayerPrefs.SetInt("_R2",r2);
+        PlayerPrefs.SetInt("_R3",r3);
+        PlayerPrefs.SetInt("_R4",r4);
+        PlayerPrefs.SetInt("_R5",r5);
+        PlayerPrefs.SetInt("_R6",r6);
+        PlayerPrefs.SetInt("_R7",r7);
+        PlayerPrefs.SetInt("_R8",r8);
+        PlayerPrefs.SetInt("_R9",r9);
     }
 
     public void ChangeSkin(int whatskin){
