@@ -21,7 +21,7 @@ public class PipeTransform : MonoBehaviour {
 	void Update () {
         // Only rolls from 32 to 50 out of 0 to 100 pass, about an 18 percent chance; randomized
         // limits each pipe to one package.
-        if(this.transform.position.y > -5 && randomized == false && randomizer >= 32 && randomizer <= 50)
+        if(this.transform.position.y >= -5 && randomized == false && randomizer >= 32 && randomizer <= 50)
         {
             Vector2 MPpos = new Vector2(this.transform.position.x, -1.9f);
             Instantiate(moneyPackage, MPpos, Quaternion.identity);
