@@ -83,6 +83,8 @@ public class TimeDeltaTime : MonoBehaviour {
             hs = h+4;
         }
         ds=d;
+        hpassed=false;
+        dpassed=false;
         canSaveTime=false;
     }
 
