@@ -64,7 +64,7 @@ public static class Start
     static string Run(int frames)
     {
         for (int i = 0; i < frames && !Engine.quit; i++) Engine.Frame(FrameTime);
-        return Screen();
+        return Engine.quit ? "the game quits\n" : Screen();
     }
 
     static bool Shows(Component c)
@@ -96,7 +96,7 @@ public static class Start
     }
 
     static string Places<T>() where T : Component =>
-        string.Join(" ", Object.FindObjectsOfType<T>().Select(c => $"({c.transform.position.x:F1}, {c.transform.position.y:F1})"));
+        string.Join(" ", Object.FindObjectsOfType<T>().Select(c => $"({c.transform.position.x:F1}, {c.transform.position.y:F1})").DefaultIfEmpty("none"));
 
     // Level 0, built anew at each load.
     static void Build()
@@ -111,7 +111,8 @@ public static class Start
         bar.tag = "Dead";
         bar.AddComponent<AddBars>().bar = bar;
         Object.Instantiate(bar, new Vector2(0, 6), Quaternion.identity);
-        Object.Instantiate(pipes[0], new Vector2(0, -5), Quaternion.identity);
+        // The first pipe stands in the scene: it neither rises nor drops cash.
+        ((GameObject)Object.Instantiate(pipes[0], new Vector2(0, -5), Quaternion.identity)).GetComponent<PipeTransform>().enabled = false;
 
         var go = Body("Player", 0, -1.45f, 1, 1);
         go.tag = "Player";

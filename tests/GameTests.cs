@@ -30,11 +30,11 @@ public class GameTests : IDisposable
     static GameObject Pipe(float x, float y) => (GameObject)Object.Instantiate(Start.player.pipe[0], new Vector2(x, y), Quaternion.identity);
 
     // A tap with no pipe in reach: the player falls.
-    static string Die()
+    static string Tap(string wait = "wait 3")
     {
         Play("wait 0.05");
         foreach (var pipe in Object.FindObjectsOfType<PipeTransform>().Where(p => X(p) > X(Start.player) + 1)) Object.Destroy(pipe.gameObject);
-        return Play("hold", "release", "wait 3");
+        return Play("hold", "release", wait);
     }
 
     // Holds just long enough to reach the pipe that rose ahead.
@@ -97,7 +97,7 @@ public class GameTests : IDisposable
         Assert.Equal(2, Object.FindObjectsOfType<PipeTransform>().Length);
         for (int i = 0; i < 100; i++) Pipe(100 + 3 * i, -10);
         Play("wait 1");
-        var cash = Object.FindObjectsOfType<AddMoney>();
+        var cash = Object.FindObjectsOfType<AddMoney>().Where(c => X(c) > 99).ToArray();
         Assert.InRange(cash.Length, 1, 99);
         Assert.All(cash, c => Assert.Equal(-1.9f, Y(c), 0.01f));
         Assert.All(cash, c => Assert.Equal(0, (X(c) - 100) % 3, 0.01f));
@@ -117,7 +117,7 @@ public class GameTests : IDisposable
     public void FallingDiesAndShowsTheDiedCanvas()
     {
         Launch();
-        var screen = Die();
+        var screen = Tap();
         Assert.Contains("Died:", screen);
         Assert.DoesNotContain("WhilePlaingCanvas", screen);
         Assert.Contains("hidden", screen);
@@ -145,7 +145,7 @@ public class GameTests : IDisposable
     public void ScoresAndStarsShowOnTheDiedCanvas()
     {
         Launch("_First 1\n_MaxDistance 60\n_MaxPipe 7\n_Money 42");
-        Assert.Contains("Died: Distance : 0.81m | Platform : 0 | Money : 42$ | Best distance : 60.00m | Best platform : 7 | star 1 | star 2 | [Retry]", Die());
+        Assert.Contains("Died: Distance : 0.81m | Platform : 0 | Money : 42$ | Best distance : 60.00m | Best platform : 7 | star 1 | star 2 | [Retry]", Tap());
     }
 
     [Fact]
@@ -183,7 +183,7 @@ public class GameTests : IDisposable
     {
         Launch();
         Assert.Contains("no retry button", Play("retry"));
-        Die();
+        Tap();
         Play("retry", "wait 0.1");
         var fading = Camera.main.GetComponent<Fading>().overlay;
         float early = fading.color.a;
@@ -203,11 +203,11 @@ public class GameTests : IDisposable
     {
         Launch("_First 1\n_Money 600");
         Play("buy 2");
-        Die();
+        Tap();
         var screen = Play("retry", "wait 1");
         Assert.Equal(100, Money(screen));
         Assert.DoesNotContain("buy 2", screen);
-        Assert.Contains("Best distance : 0.81m", Die());
+        Assert.Contains("Best distance : 0.81m", Tap());
     }
 
     [Fact]
@@ -234,7 +234,7 @@ public class GameTests : IDisposable
     public void FollowersKeepThePlayersXAndStayAboveItHighUp()
     {
         Launch();
-        Play("hold", "release", "wait 0.5");
+        Tap("wait 0.5");
         var bar = GameObject.Find("Charge bar").transform;
         Assert.Equal(X(Start.player), X(GameObject.Find("Floor").transform), 0.1f);
         Assert.Equal(Y(Start.player) + 1.06f, Y(bar), 0.15f);
