@@ -43,10 +43,11 @@ public class TimeDeltaTime : MonoBehaviour {
             SaveTime();
         }
 
-        if (h >= hs && m >= ms) {
+        // hs under 4 means the wait, begun at 20:00 or later, ends on the next day
+        if ((hs >= 4 || d != ds) && (h > hs || h == hs && m >= ms)) {
             hpassed=true;
         }
-        if (d > ds) {
+        if (d != ds && (hs >= 4 || utcTime.AddDays(-1).Day != ds)) {
             dpassed=true;
         }
 
@@ -56,14 +57,17 @@ public class TimeDeltaTime : MonoBehaviour {
         }
 
         if (h < hs) {
-            mshow=60-m;
+            mshow=(hs-h)*60+ms-m;
         }
         else if (h == hs) {
-            mshow=32-m;
+            mshow=ms-m;
+        }
+        else {
+            mshow=(hs+24-h)*60+ms-m;
         }
 
         if (hpassed == false && dpassed==false) {
-            txt.text="Time to reward : "+(hs-h)+"h "+mshow+"m";
+            txt.text="Time to reward : "+Mathf.Floor(mshow/60)+"h "+mshow%60+"m";
             RewardBt.enabled=false;
         }
         if (hs == 0 && ds == 0) {

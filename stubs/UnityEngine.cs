@@ -258,6 +258,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Clamp01(float value) => Math.Clamp(value, 0f, 1f);
+        public static float Floor(float value) => MathF.Floor(value);
     }
 
     public static class Random

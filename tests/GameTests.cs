@@ -243,17 +243,31 @@ public class GameTests : IDisposable
         Assert.Equal(-3.2f + 1.06f, Y(bar), 0.1f);
     }
 
-    [Fact]
-    public void RewardPlaysAVideoAdPaysAndStartsAWait()
+    // The machine's clock, moved by time zone to the given local hour; null puts it back.
+    static void LocalHour(int? hour)
     {
-        Launch();
-        Assert.Contains("Reward: Take your reward! | [Reward]", Play("wait 0.05"));
-        var screen = Play("reward");
-        Assert.Equal(500, Money(screen));
-        Assert.Contains("a video ad played", screen);
-        if (DateTime.Now.Hour >= 20) return; // the saved hour wraps past midnight there
-        Assert.Contains("Reward: Time to reward", Play("wait 0.05"));
-        Assert.Contains("no reward button", Play("reward"));
+        int offset = (hour - DateTime.UtcNow.Hour + 36) % 24 - 12 ?? 0;
+        Environment.SetEnvironmentVariable("TZ", hour == null ? null : "Etc/GMT" + (offset > 0 ? "-" : "+") + Math.Abs(offset));
+        TimeZoneInfo.ClearCachedData();
+    }
+
+    [Theory]
+    [InlineData(10)]
+    [InlineData(22)] // the wait ends past midnight
+    public void RewardPlaysAVideoAdPaysAndStartsAWait(int hour)
+    {
+        LocalHour(hour);
+        try
+        {
+            Launch();
+            Assert.Contains("Reward: Take your reward! | [Reward]", Play("wait 0.05"));
+            var screen = Play("reward");
+            Assert.Equal(500, Money(screen));
+            Assert.Contains("a video ad played", screen);
+            Assert.Matches("Reward: Time to reward : (4h 0m|3h 59m)", Play("wait 0.05"));
+            Assert.Contains("no reward button", Play("reward"));
+        }
+        finally { LocalHour(null); }
     }
 
     [Fact]
