@@ -34,10 +34,10 @@ public class TimeDeltaTime : MonoBehaviour {
         PlayerPrefs.SetFloat("_DDate",ds);
 
 
-        System.DateTime utcTime = System.DateTime.Now;
-        m = utcTime.Minute;
-        h = utcTime.Hour;
-        d = utcTime.Day;
+        System.DateTime now = System.DateTime.Now;
+        m = now.Minute;
+        h = now.Hour;
+        d = now.Day;
 
         if (canSaveTime == true) {
             SaveTime();
@@ -47,7 +47,7 @@ public class TimeDeltaTime : MonoBehaviour {
         if ((hs >= 4 || d != ds) && (h > hs || h == hs && m >= ms)) {
             hpassed=true;
         }
-        if (d != ds && (hs >= 4 || utcTime.AddDays(-1).Day != ds)) {
+        if (d != ds && (hs >= 4 || now.AddDays(-1).Day != ds)) {
             dpassed=true;
         }
 
