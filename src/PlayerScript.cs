@@ -182,7 +182,7 @@ public class PlayerScript : MonoBehaviour
         if (isgrounded==true && instantiatenow==0) {
             addpipeat = Random.Range (4f,15f);
             Vector2 wspawn = new Vector2(transform.position.x+addpipeat,-10);
-            GameObject clone=Instantiate(pipe[Random.Range(0,pipe.GetLength(0))],wspawn,Quaternion.identity) as GameObject;
+            Instantiate(pipe[Random.Range(0,pipe.GetLength(0))],wspawn,Quaternion.identity);
             instantiatenow+=1;
         }
         if (isgrounded==false) {
