@@ -26,7 +26,7 @@ public class PlayerScript : MonoBehaviour
     bool isgrounded_R;
 
     bool moveCamera;
-    float CameraFloat = 20;
+    float CameraSpeed = 20;
     public UnityEngine.UI.Text currentdistancetext;
     public UnityEngine.UI.Text currentdistancetext2;
     public UnityEngine.UI.Text bestdistancetext;
@@ -314,7 +314,7 @@ public class PlayerScript : MonoBehaviour
         if(moveCamera==true){
             if(isgrounded==true){
                 if (Camera.main.transform.position.x<transform.position.x+9f && isgrounded==true) {
-                    Camera.main.transform.Translate (Vector2.right*CameraFloat*Time.deltaTime);
+                    Camera.main.transform.Translate (Vector2.right*CameraSpeed*Time.deltaTime);
                 }
             }
         }
