@@ -1,4 +1,4 @@
-// Each job of shared/JOBS.md through the start's scene, with a player's commands, then the rules the jobs rest on.
+// Each thing a player does, through the start's scene with a player's commands, then the rules it rests on.
 using System;
 using System.IO;
 using System.Linq;
